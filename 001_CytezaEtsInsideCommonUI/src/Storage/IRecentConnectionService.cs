@@ -1,0 +1,20 @@
+using System.Threading.Tasks;
+
+namespace Cyteza.Ets.Inside.CommonUI.Storage
+{
+    /// <summary>
+    /// Holds the last used connection and its display description for reuse.
+    /// </summary>
+    public interface IRecentConnectionService
+    {
+        string Description { get; }
+
+        ConnectionInfo RecentConnection { get; }
+
+        Task LoadRecentConnectionAsync();
+
+        Task SaveRecentConnectionAsync();
+
+        void ResetConnection();
+    }
+}

@@ -1,0 +1,15 @@
+namespace Cyteza.Ets.Inside.Discovery
+{
+    public class DiscoveryEventArgs
+    {
+        /// <summary>
+        /// Wraps one search result for event handlers.
+        /// </summary>
+        public DiscoveryEventArgs(SearchResponse s)
+        {
+            this.Result = s;
+        }
+
+        public SearchResponse Result { get; private set; }
+    }
+}
