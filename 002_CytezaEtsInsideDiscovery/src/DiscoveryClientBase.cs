@@ -103,7 +103,7 @@ namespace Cyteza.Ets.Inside.Discovery
             {
                 return new Serialization<InsideDeviceInformation>().Deserialize(receivedBytes);
             }
-            catch (SerializationException)
+            catch (InvalidOperationException)
             {
                 // A reply that cannot be deserialized gives null, and ProcessResponse ignores it.
                 return null;

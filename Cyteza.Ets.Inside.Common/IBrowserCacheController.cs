@@ -1,0 +1,7 @@
+namespace Cyteza.Ets.Inside.Common.Platform
+{
+    public interface IBrowserCacheController
+    {
+        void ClearCache();
+    }
+}
