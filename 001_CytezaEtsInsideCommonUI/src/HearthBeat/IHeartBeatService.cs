@@ -13,6 +13,6 @@ namespace Cyteza.Ets.Inside.CommonUI.HearthBeat
         /// <summary>
         /// Both callbacks are optional, so callers may react to only one outcome.
         /// </summary>
-        Task CheckStatus(Action onIsAlive = null, Action onIsDead = null);
+        Task CheckStatus(Action onAlive = null, Action onDead = null);
     }
 }

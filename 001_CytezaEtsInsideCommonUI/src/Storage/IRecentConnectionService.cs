@@ -9,7 +9,7 @@ namespace Cyteza.Ets.Inside.CommonUI.Storage
     {
         string Description { get; }
 
-        ConnectionInfo RecentConnection { get; }
+        ConnectionInfo RecentConnection { get; set; }
 
         Task LoadRecentConnectionAsync();
 

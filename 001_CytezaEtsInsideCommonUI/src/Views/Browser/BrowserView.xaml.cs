@@ -1,4 +1,3 @@
-using Cyteza.Ets.Inside.CommonUI.ViewModels.Browser;
 using Cyteza.Ets.Inside.CommonUI.Views.Loading_Screen;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -15,6 +14,12 @@ namespace Cyteza.Ets.Inside.CommonUI.Views.Browser
         public BrowserView()
         {
             InitializeComponent();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await ((BrowserViewModel)BindingContext).InitializeAsync();
         }
     }
 }

@@ -14,7 +14,6 @@ using AppResource = Cyteza.Ets.Inside.Resource.AppResource;
 using Cyteza.Ets.Inside.CommonUI.Help;
 using System.IO;
 using System.Text;
-using Cyteza.Ets.Inside.CommonUI.Tracking;
 using System.Collections.Generic;
 using Cyteza.Ets.Inside.CommonUI.Views.Scanner;
 using System.Linq;
@@ -201,7 +200,7 @@ safeRunEts();
             {
                 // Unregistered first so that later loads of the same page do not inject keys or
                 // bootstrap a second time.
-                _navigationHandler.UnRegisterUri(uri);
+                _navigationHandler.UnRegisterUri(BootstrapActionKey);
                 if (!CheckNavigationSuccess(success))
                 {
                     return;
