@@ -5,9 +5,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using Java.Net;
 using Cyteza.Ets.Inside.Discovery;
 using InetAddress = System.Net.IPAddress;
+
+[assembly: Xamarin.Forms.Dependency(typeof(Cyteza.Ets.Inside.Droid.DiscoveryClientAndroid))]
 
 namespace Cyteza.Ets.Inside.Droid
 {

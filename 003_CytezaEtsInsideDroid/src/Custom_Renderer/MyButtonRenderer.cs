@@ -2,6 +2,8 @@ using Android.Content;
 using Xamarin.Forms.Platform.Android;
 using Button = Xamarin.Forms.Button;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Button), typeof(Cyteza.Ets.Inside.Droid.Custom_Renderer.MyButtonRenderer))]
+
 namespace Cyteza.Ets.Inside.Droid.Custom_Renderer
 {
     class MyButtonRenderer : ButtonRenderer

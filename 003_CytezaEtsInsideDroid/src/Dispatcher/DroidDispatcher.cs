@@ -2,6 +2,8 @@ using System;
 using Cyteza.Ets.Inside.Common.Platform;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cyteza.Ets.Inside.Droid.Dispatcher.DroidDispatcher))]
+
 namespace Cyteza.Ets.Inside.Droid.Dispatcher
 {
     public class DroidDispatcher : IPlatformDispatcher

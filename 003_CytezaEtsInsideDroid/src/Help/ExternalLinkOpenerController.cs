@@ -4,6 +4,8 @@ using Android.Net;
 using Cyteza.Ets.Inside.CommonUI.Help;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cyteza.Ets.Inside.Droid.Help.ExternalLinkOpenerController))]
+
 namespace Cyteza.Ets.Inside.Droid.Help
 {
     public class ExternalLinkOpenerController : IExternalLinkOpener

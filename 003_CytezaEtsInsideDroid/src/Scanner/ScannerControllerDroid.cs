@@ -2,6 +2,8 @@ using Android.Widget;
 using Cyteza.Ets.Inside.CommonUI.Views.Scanner;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Cyteza.Ets.Inside.Droid.Scanner.ScannerControllerDroid))]
+
 namespace Cyteza.Ets.Inside.Droid.Scanner
 {
     class ScannerControllerDroid : IScannerCustomOverlayController

@@ -1,5 +1,4 @@
 using System.Linq;
-using Android.App.Admin;
 using Android.Content;
 using Android.Content.PM;
 using Cyteza.Ets.Inside.Common.Version;
