@@ -7,11 +7,17 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Cyteza.Ets.Inside.CommonUI.Controls;
+using Cyteza.Ets.Inside.CommonUI.Views.DeviceSelection;
+using Cyteza.Ets.Inside.CommonUI.Views.DeviceSelection.Manual_Connection;
 using Cyteza.Ets.Inside.Discovery;
 using Cyteza.Ets.Inside.Droid;
+using Cyteza.Ets.Inside.Droid.Custom_Renderer;
 using EtsInsideServer;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
+using WebView = Android.Webkit.WebView;
 using Application = Xamarin.Forms.Application;
 
 namespace Cyteza.Ets.Inside.Tests
@@ -28,6 +34,12 @@ namespace Cyteza.Ets.Inside.Tests
 
         private readonly Looper _looper;
 
+        static AppHost()
+        {
+            // One discovery client for the process, as on a device, pointed at this machine.
+            DependencyService.RegisterSingleton<IDiscoveryClient>(new DiscoveryClientAndroid { Hostname = "localhost" });
+        }
+
         public AppHost(string dataFolder = null, bool withServer = true)
         {
             DataFolder = dataFolder ?? Directory.CreateTempSubdirectory().FullName;
@@ -39,7 +51,7 @@ namespace Cyteza.Ets.Inside.Tests
                 Console.SetOut(TextWriter.Synchronized(Output));
                 Output.GetStringBuilder().Clear();
             }
-            DependencyService.RegisterSingleton<IDiscoveryClient>(new DiscoveryClientAndroid { Hostname = "localhost" });
+            Application.Current = null;
             if (withServer)
             {
                 StartServer();
@@ -121,6 +133,26 @@ namespace Cyteza.Ets.Inside.Tests
         {
             return Run(() => ((IElementController)Application.Current.MainPage).Descendants().OfType<T>().FirstOrDefault(match ?? (e => true)));
         }
+
+        /// <summary>
+        /// Types the address in manual mode and presses connect, as the user does.
+        /// </summary>
+        public void ConnectManually(string address)
+        {
+            WaitFor(() => Find<DeviceSelectionView>()?.FindByName<SegmentedButton>("ManualButton") != null);
+            Run(() => ((IButtonController)Find<DeviceSelectionView>().FindByName<SegmentedButton>("ManualButton")).SendClicked());
+            WaitFor(() => Find<ManualConnectionView>() != null);
+            Run(() =>
+            {
+                Find<Entry>().Text = address;
+                ((IButtonController)Find<ManualConnectionView>().FindByName<Button>("ConnectButton")).SendClicked();
+            });
+        }
+
+        /// <summary>
+        /// The Android web view that shows the browser page's CustomWebView.
+        /// </summary>
+        public WebView WebView => Run(() => ((CustomWebViewRenderer)Platform.GetRenderer(Find<CustomWebView>())).Control);
 
         public void Dispose()
         {

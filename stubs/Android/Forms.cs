@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -184,7 +185,23 @@ namespace Xamarin.Forms.Platform.Android
 
         private void CreateRenderer(Element element)
         {
-            Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, this)?.SetElement((VisualElement)element);
+            var renderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, this);
+            if (renderer != null)
+            {
+                Platform.Renderers.AddOrUpdate((VisualElement)element, renderer);
+                renderer.SetElement((VisualElement)element);
+            }
+        }
+    }
+
+    public static class Platform
+    {
+        internal static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> Renderers =
+            new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+
+        public static IVisualElementRenderer GetRenderer(VisualElement element)
+        {
+            return Renderers.TryGetValue(element, out var renderer) ? renderer : null;
         }
     }
 

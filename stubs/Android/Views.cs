@@ -191,10 +191,12 @@ namespace Android.Webkit
             {
                 if (error == null)
                 {
+                    Console.WriteLine($"loaded {url}");
                     _client.OnPageFinished(this, url);
                 }
                 else
                 {
+                    Console.WriteLine($"load failed {url}: {error}");
                     _client.OnReceivedError(this, ClientError.Connect, error, url);
                 }
             });

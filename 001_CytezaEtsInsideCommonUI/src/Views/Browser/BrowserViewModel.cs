@@ -286,7 +286,7 @@ safeRunEts();
         private void OpenExternally(string url, CustomWebView webview, WebNavigationResult result)
         {
             var linkOpener = DependencyService.Get<IExternalLinkOpener>();
-            var uri = url.Replace("#externalFile", string.Empty);
+            var uri = url.Substring(url.IndexOf("#externalFile", StringComparison.Ordinal)).Replace("#externalFile", string.Empty);
             uri = uri.Replace("?uri=", string.Empty);
             // Only absolute http or https targets are passed on; other schemes are ignored without
             // notice.
