@@ -2,9 +2,9 @@
 // Scan() gives the code held in front of it, the next line of the text file that the environment
 // variable ZXING_CAMERA_CODES names (an empty line is a code with no text). With no such file there
 // is no camera and it gives null; otherwise it waits for the next line until Cancel(), then gives null.
+// Another file named starts again at its first line.
 using System;
 using System.IO;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace ZXing.Mobile
@@ -12,6 +12,10 @@ namespace ZXing.Mobile
     public class MobileBarcodeScanner
     {
         public const string CodesFileVariable = "ZXING_CAMERA_CODES";
+
+        private static readonly object Camera = new object();
+
+        private static string _codesFile;
 
         private static int _linesRead;
 
@@ -37,10 +41,17 @@ namespace ZXing.Mobile
                 while (!_cancelled && File.Exists(path))
                 {
                     var lines = File.ReadAllLines(path);
-                    var next = _linesRead;
-                    if (next < lines.Length && Interlocked.CompareExchange(ref _linesRead, next + 1, next) == next)
+                    lock (Camera)
                     {
-                        return new Result(lines[next], null, null, BarcodeFormat.QR_CODE);
+                        if (path != _codesFile)
+                        {
+                            _codesFile = path;
+                            _linesRead = 0;
+                        }
+                        if (_linesRead < lines.Length)
+                        {
+                            return new Result(lines[_linesRead++], null, null, BarcodeFormat.QR_CODE);
+                        }
                     }
                     await Task.Delay(50);
                 }
