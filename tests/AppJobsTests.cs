@@ -72,6 +72,14 @@ namespace Cyteza.Ets.Inside.Tests
                 app.WaitFor(() => list.ItemsSource.Cast<SearchResponse>().Select(r => r.ProjectName).SequenceEqual(new[] { "Project" }));
                 Assert.False(app.Find<Label>(label => label.Text == AppResource.DeviceDiscovery_No_connections_found_Pull_to_refresh_Label).IsVisible);
 
+                // A refresh while another scan is still sending its requests.
+                var otherScan = System.Threading.Tasks.Task.Run(() => DependencyService.Get<IDiscoveryClient>().ScanForDevices());
+                System.Threading.Thread.Sleep(50);
+                app.Run(() => list.RefreshCommand.Execute(null));
+                app.WaitFor(() => otherScan.IsCompleted);
+                Assert.Null(otherScan.Exception);
+                app.WaitFor(() => list.ItemsSource.Cast<SearchResponse>().Select(r => r.ProjectName).SequenceEqual(new[] { "Project" }));
+
                 app.Run(() => list.SelectedItem = list.ItemsSource.Cast<SearchResponse>().Single());
                 app.WaitFor(() => app.Page is BrowserView);
             }

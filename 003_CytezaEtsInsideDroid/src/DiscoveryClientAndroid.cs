@@ -32,48 +32,55 @@ namespace Cyteza.Ets.Inside.Droid
         {
             base.StartListening();
             // Closing the clients on cancel makes any blocked Receive call throw, which ends the
-            // receive loops.
+            // receive loops. A cancel that comes while the requests are still going out waits for
+            // them under the same lock.
             CancelToken.Register(() =>
             {
-                foreach (var client in _clients)
-                    client.Close();
-                _clients.Clear();
+                lock (_clients)
+                {
+                    foreach (var client in _clients)
+                        client.Close();
+                    _clients.Clear();
+                }
             });
 
-            _clients.AddRange(LocalIpAddresses()
-                .Select(ipAddress => CreateAndInitializeUdpClient(ipAddress, RemoteDiscoveryTimeout)));
-
-            foreach (var client in _clients)
+            lock (_clients)
             {
-                // The receive loop starts before the requests go out, so early replies are not
-                // missed.
-                Task.Run(() =>
-                {
-                    while (!CancelToken.IsCancellationRequested)
-                        try
-                        {
-                            IPEndPoint remoteEp = new IPEndPoint(IPAddress.Any, 0);
-                            var receivedData = client.Receive(ref remoteEp);
-                            ProcessResponse(receivedData);
-                        }
-                        catch (SocketException se)
-                        {
-                            // Receive waits at most RemoteDiscoveryTimeout, so a timeout only
-                            // re-checks cancellation. Any other socket error ends this client's
-                            // loop.
-                            if (se.SocketErrorCode == SocketError.TimedOut)
-                                continue;
-                            throw;
-                        }
-                }, CancelToken);
+                _clients.AddRange(LocalIpAddresses()
+                    .Select(ipAddress => CreateAndInitializeUdpClient(ipAddress, RemoteDiscoveryTimeout)));
 
-                var searchRequest = GetSearchRequest();
-                // The request is sent three times, 50 ms apart, because a single UDP datagram may
-                // be lost.
-                for (var i = 0; i < 3; i++)
+                foreach (var client in _clients)
                 {
-                    client.Send(searchRequest, searchRequest.Length, ServerEndPoint);
-                    Thread.Sleep(50);
+                    // The receive loop starts before the requests go out, so early replies are not
+                    // missed.
+                    Task.Run(() =>
+                    {
+                        while (!CancelToken.IsCancellationRequested)
+                            try
+                            {
+                                IPEndPoint remoteEp = new IPEndPoint(IPAddress.Any, 0);
+                                var receivedData = client.Receive(ref remoteEp);
+                                ProcessResponse(receivedData);
+                            }
+                            catch (SocketException se)
+                            {
+                                // Receive waits at most RemoteDiscoveryTimeout, so a timeout only
+                                // re-checks cancellation. Any other socket error ends this client's
+                                // loop.
+                                if (se.SocketErrorCode == SocketError.TimedOut)
+                                    continue;
+                                throw;
+                            }
+                    }, CancelToken);
+
+                    var searchRequest = GetSearchRequest();
+                    // The request is sent three times, 50 ms apart, because a single UDP datagram may
+                    // be lost.
+                    for (var i = 0; i < 3; i++)
+                    {
+                        client.Send(searchRequest, searchRequest.Length, ServerEndPoint);
+                        Thread.Sleep(50);
+                    }
                 }
             }
         }
@@ -90,9 +97,18 @@ namespace Cyteza.Ets.Inside.Droid
             // Each client binds port 45679 on its own address, so the same port can be reused
             // across interfaces.
             var udpClient = new UdpClient(new IPEndPoint(localIp, 45679));
-            udpClient.JoinMulticastGroup(DiscoveryMulticastAddress, ((IPEndPoint)udpClient.Client.LocalEndPoint).Address);
-            udpClient.Client.MulticastLoopback = true;
-            udpClient.Client.ReceiveTimeout = (int)timeout.TotalMilliseconds;
+            try
+            {
+                udpClient.JoinMulticastGroup(DiscoveryMulticastAddress, ((IPEndPoint)udpClient.Client.LocalEndPoint).Address);
+                udpClient.Client.MulticastLoopback = true;
+                udpClient.Client.ReceiveTimeout = (int)timeout.TotalMilliseconds;
+            }
+            catch
+            {
+                // A client that is not returned is never closed on cancel, so it frees its port here.
+                udpClient.Close();
+                throw;
+            }
 
             return udpClient;
         }
