@@ -49,11 +49,7 @@ namespace Cyteza.Ets.Inside.Discovery
 
         public TimeSpan RemoteDiscoveryTimeout { get; set; } = TimeSpan.FromSeconds(3);
 
-        /// <summary>
-        /// This is 500 milliseconds; it is built through TotalSeconds, so its value is the same as
-        /// FromMilliseconds(500).
-        /// </summary>
-        public TimeSpan LoopbackDiscoveryTimeout { get; set; } = TimeSpan.FromSeconds(TimeSpan.FromMilliseconds(500).TotalSeconds);
+        public TimeSpan LoopbackDiscoveryTimeout { get; set; } = TimeSpan.FromMilliseconds(500);
 
 
         protected DiscoveryClientBase()

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Cyteza.Ets.Inside.Discovery;
-using InetAddress = System.Net.IPAddress;
 
 [assembly: Xamarin.Forms.Dependency(typeof(Cyteza.Ets.Inside.Droid.DiscoveryClientAndroid))]
 
@@ -18,8 +17,8 @@ namespace Cyteza.Ets.Inside.Droid
     /// </summary>
     public class DiscoveryClientAndroid : DiscoveryClientBase
     {
-        private static readonly InetAddress DiscoveryMulticastAddress = InetAddress.Parse(MulticastAddress);
-        private static readonly IPEndPoint ServerEndPoint = new IPEndPoint(DiscoveryMulticastAddress, 45678);
+        private static readonly IPAddress DiscoveryMulticastAddress = IPAddress.Parse(MulticastAddress);
+        private static readonly IPEndPoint ServerEndPoint = new IPEndPoint(DiscoveryMulticastAddress, DiscoveryServerPort);
         private readonly List<UdpClient> _clients;
 
         public DiscoveryClientAndroid()
@@ -85,18 +84,18 @@ namespace Cyteza.Ets.Inside.Droid
             }
         }
 
-        private List<InetAddress> LocalIpAddresses()
+        private List<IPAddress> LocalIpAddresses()
         {
             // Only IPv4 addresses are used. If there are none, no client is created and no request
             // is sent.
             return Dns.GetHostAddresses(Hostname).Where(ip => ip.AddressFamily == AddressFamily.InterNetwork).ToList();
         }
 
-        private UdpClient CreateAndInitializeUdpClient(InetAddress localIp, TimeSpan timeout)
+        private UdpClient CreateAndInitializeUdpClient(IPAddress localIp, TimeSpan timeout)
         {
             // Each client binds port 45679 on its own address, so the same port can be reused
             // across interfaces.
-            var udpClient = new UdpClient(new IPEndPoint(localIp, 45679));
+            var udpClient = new UdpClient(new IPEndPoint(localIp, DiscoveryClientPort));
             try
             {
                 udpClient.JoinMulticastGroup(DiscoveryMulticastAddress, ((IPEndPoint)udpClient.Client.LocalEndPoint).Address);
