@@ -5,9 +5,9 @@ namespace Cyteza.Ets.Inside.Discovery
         /// <summary>
         /// Wraps one search result for event handlers.
         /// </summary>
-        public DiscoveryEventArgs(SearchResponse s)
+        public DiscoveryEventArgs(SearchResponse result)
         {
-            this.Result = s;
+            this.Result = result;
         }
 
         public SearchResponse Result { get; private set; }

@@ -222,10 +222,10 @@ safeRunEts();
         {
             var sKeys = $"var dynamicSecret=[{ReadBytes(keys.Key)}];";
             var sIv = $"var dynamicIv=[{ReadBytes(keys.InitializationVector)}];";
-            var sPubServerKey = $"var clientPublicId='{keys.PublicKey}';";
+            var sClientPublicId = $"var clientPublicId='{keys.PublicKey}';";
             webview.Eval(sKeys);
             webview.Eval(sIv);
-            webview.Eval(sPubServerKey);
+            webview.Eval(sClientPublicId);
         }
 
         private bool CheckNavigationSuccess(WebNavigationResult success)
@@ -246,8 +246,7 @@ safeRunEts();
             uriBuilder.Fragment = string.Empty;
             uriBuilder.Path = "WebServices/FileTransferService.svc/rest/troubleshooting/ets-inside_report";
 
-            var mailLink = uriBuilder.Uri.ToString();
-            DependencyService.Get<IExternalLinkOpener>().OpenLink(mailLink);
+            DependencyService.Get<IExternalLinkOpener>().OpenLink(uriBuilder.Uri.ToString());
         }
 
         private void OnTroubleShootInfo(string url, CustomWebView webview, WebNavigationResult result)

@@ -69,8 +69,7 @@ namespace Cyteza.Ets.Inside.CommonUI.Views.Browser
         {
             // The Uri constructor throws on a relative or malformed address; a URL with no
             // fragment gives an empty key that matches nothing.
-            var uriBuilder = new Uri(uri);
-            var action = uriBuilder.Fragment;
+            var action = new Uri(uri).Fragment;
             var parms = action.Split('?');
             action = parms[0];
 
